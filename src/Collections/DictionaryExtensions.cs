@@ -58,9 +58,9 @@ namespace ValleRia.Collections {
 		/// <typeparam name="TVal">Dictionary value type</typeparam>
 		/// <param name="_dic">The dictionary</param>
 		/// <param name="_key">The dictionary key</param>
-		/// <param name="_fallback">The fallback value to be returned when value is not found</param>
+		/// <param name="_fallback">The fallback value to be returned when value is not found, default(TVal) when omitted</param>
 		/// <returns>The value found, if any, or a fallback value</returns>
-		public static TVal Get<TKey, TVal>(this IDictionary<TKey, TVal> _dic, TKey _key, TVal _fallback) {
+		public static TVal Get<TKey, TVal>(this IDictionary<TKey, TVal> _dic, TKey _key, TVal _fallback=default(TVal)) {
 			TVal val;
 			// Only a missing key yields the fallback. A key stored with a null or default value
 			// returns that value.

@@ -1,4 +1,5 @@
 using System;
+using System.Net;
 
 using ValleRia.Events;
 using ValleRia.Network.Connectivity.Events;

@@ -82,9 +82,6 @@ namespace ValleRia.Network.Connectivity
 
         public void DetectNow()
         {
-            // Must be set before the request runs: notify ignores any response arriving while this
-            // is false.
-            m_currentlyDetecting = true;
             // Each run takes a fresh request from the factory. URI reflects the latest one.
             SetNewRequest();
 
@@ -95,6 +92,10 @@ namespace ValleRia.Network.Connectivity
                 this.SendConnectivityResult(ConnectionResultType.StatusChanged);
                 m_firstTime = false;
             }
+
+            // Must be set before the request runs, and after the send above, which clears it:
+            // notify ignores any response arriving while this is false.
+            m_currentlyDetecting = true;
 
             // The async executor reports later through notify. The sync executor reports before
             // this call returns.

@@ -1,0 +1,13 @@
+namespace ValleRia.Network.Connectivity
+{
+	/// <summary>
+	/// What a ConnectivityResult reports
+	/// </summary>
+	public enum ConnectionResultType
+	{
+		QueryCompleted,
+		StatusChanged,
+		StableStatusChanged,
+		DetectionCompleted
+	}
+}

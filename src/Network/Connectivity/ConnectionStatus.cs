@@ -1,0 +1,10 @@
+namespace ValleRia.Network.Connectivity
+{
+	public enum ConnectionStatus
+	{
+		NeverDetected,
+		CurrentlyDetecting,
+		Online,
+		Offline
+	}
+}

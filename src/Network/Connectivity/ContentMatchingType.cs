@@ -1,0 +1,11 @@
+namespace ValleRia.Network.Connectivity
+{
+	/// <summary>
+	/// How a response body is matched against the expected string
+	/// </summary>
+	public enum ContentMatchingType
+	{
+		Equals,
+		Contains
+	}
+}
