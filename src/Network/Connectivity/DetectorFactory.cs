@@ -370,7 +370,7 @@ namespace ValleRia.Network.Connectivity
 
 			if (_update > _redetection)      
 			{
-				_redetection = (float)Math.Ceiling(waitMin * 1.2f);
+				_redetection = (float)Math.Ceiling(waitMin * 1.2);
 				wasFixed = true;
 			}
 
@@ -388,7 +388,7 @@ namespace ValleRia.Network.Connectivity
 
 			if (_timeout > _redetection)     
 			{
-				_redetection = (float)Math.Ceiling(waitMin * 1.2f);
+				_redetection = (float)Math.Ceiling(waitMin * 1.2);
 				wasFixed = true;
 			}
 
