@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using ValleRia.Collections;
 
 namespace ValleRia.Events {
@@ -41,12 +40,6 @@ namespace ValleRia.Events {
 			foreach (MultiMapSorted<int, IEventReceiver>.Pair p in m_listeners.GetValues()) {
 				p.Value.notify(_event);
 			}
-		}
-		#endregion
-
-		#region ToString
-		public override string ToString() {
-			return string.Format("[EventDispatcher Listeners={0}]", m_listeners.Count);
 		}
 		#endregion
 	} // end class
