@@ -24,13 +24,19 @@ namespace ValleRia.Tick {
 
 		public void Tick(float _dt) {
 			// Listeners are called over a snapshot, so they may add or remove listeners while they
-			// run.
+			// run. One removed earlier in this tick, such as a cancelled timeout, is skipped.
 			List<ITickListener> listeners;
 			lock (m_listeners) {
 				listeners = new List<ITickListener>(m_listeners);
 			}
 			foreach (ITickListener listener in listeners) {
-				listener.Tick(_dt);
+				bool listening;
+				lock (m_listeners) {
+					listening = m_listeners.Contains(listener);
+				}
+				if (listening) {
+					listener.Tick(_dt);
+				}
 			}
 		}
 		#endregion

@@ -102,6 +102,24 @@ namespace ValleRia.Tests
 		}
 
 		[Fact]
+		public void WrappedBroadcasterRelaysEachResultOnceAndLeavesItsOtherListenersTheirSender()
+		{
+			using (new ProbeServer(ProbeServer.AsProbes).AsProxy())
+			{
+				BroadcastingDetector inner = DetectorFactory.MakeBroadcasting(DetectorFactory.CreateRawGoogle204Detector());
+				List<ConnectivityResult> innerResults = Results(inner);
+				IBroadcastingDetector outer = DetectorFactory.MakeStandard(inner);
+				List<ConnectivityResult> outerResults = Results(outer);
+
+				Assert.True(ProbeServer.Pump(m_agent, () => outerResults.Exists(_r => _r.ConnectionActive)));
+				Assert.True(ProbeServer.Pump(m_agent, () => true, 2f));
+				Assert.Single(outerResults, _r => _r.ConnectionResultType == ConnectionResultType.StableStatusChanged);
+				Assert.All(outerResults, _r => Assert.Same(outer, _r.Detector));
+				Assert.All(innerResults, _r => Assert.Same(inner, _r.Detector));
+			}
+		}
+
+		[Fact]
 		public void CustomDetectorsMatchStatusAndBodyAsAsked()
 		{
 			using (ProbeServer server = new ProbeServer(_url => Tuple.Create(_url.EndsWith("/missing") ? 404 : 200, "  all Good  ")))
@@ -115,9 +133,10 @@ namespace ValleRia.Tests
 				Assert.True(ProbeServer.Pump(m_agent, () => byStatus.CurrentStatus == ConnectionStatus.Online
 					&& byContains.CurrentStatus == ConnectionStatus.Online
 					&& byEquals.CurrentStatus == ConnectionStatus.Offline
-					&& byMissing.CurrentStatus == ConnectionStatus.Offline));
-				// Any status outside 2xx fails the request itself, before the inspector sees it.
-				Assert.Contains(missingResults, _r => _r.Exception is WebException);
+					&& byMissing.CurrentStatus == ConnectionStatus.Offline
+					// Any status outside 2xx fails the request itself, before the inspector sees it.
+					// The result reaches listeners on a tick after the status has changed.
+					&& missingResults.Exists(_r => _r.Exception is WebException)));
 			}
 		}
 
@@ -272,6 +291,7 @@ namespace ValleRia.Tests
 			Assert.Equal(ConnectionStatus.NeverDetected, new CombinedORDetector(never, never).CurrentStatus);
 			Assert.True(new CompositeDetector(5, new IConnectivityDetector[] { on, on }).IsConnectionActive());
 			Assert.False(new CombinedANDDetector().IsConnectionActive());
+			Assert.Equal(ConnectionStatus.Offline, new CombinedANDDetector().CurrentStatus);
 
 			Assert.Throws<ArgumentOutOfRangeException>(() => new CompositeDetector(0));
 			Assert.Throws<ArgumentOutOfRangeException>(() => new CompositeDetector(-2));

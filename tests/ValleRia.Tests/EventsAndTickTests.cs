@@ -68,6 +68,9 @@ namespace ValleRia.Tests
 			TickReceiver removed = TickHelper.SetTimeout(TimeSpan.FromSeconds(0.5), _dt => removedFired++);
 			TickHelper.RemoveReceiver(removed);
 			TickHelper.RemoveReceiver(null);
+			TickReceiver cancelledInTick = null;
+			TickHelper.SetTimeout(TimeSpan.Zero, _dt => TickHelper.RemoveReceiver(cancelledInTick));
+			cancelledInTick = TickHelper.SetTimeout(TimeSpan.FromSeconds(0.5), _dt => removedFired++);
 
 			agent.Tick(0.6f);
 			Assert.Equal(0, fired);

@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.Linq;
+using System.Reflection;
 using System.Threading;
 using UnityEngine;
 using ValleRia.Network.Connectivity;
@@ -55,6 +56,28 @@ namespace ValleRia.Tests
 					RequestsTo(server, "mybackendservice") > backendRequests && RequestsTo(server, "generate_204") > probeRequests));
 				Assert.True(RunFramesUntil(_text => _text.Contains("Custom: http://www.mybackendservice.com\nOnline, running for")));
 
+				DetectorLocator.Instance.RemoveDetector(DetectorLocator.GENERIC_DETECTOR);
+				DetectorLocator.Instance.RemoveDetector(DetectorLocator.BACKEND_DETECTOR);
+			}
+		}
+
+		[Fact]
+		public void DetectorsRegisteredBeforeTheObserverExistsShowNoInfo()
+		{
+			new GameObject("MainScene").AddComponent<MainScene>();
+			PlayerLoop.RunFrame();
+			// The observer is created anew after the detectors are registered, so it holds no
+			// status info for them.
+			typeof(DetectorStatusObserver).GetField("s_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+			DetectorLocator.Instance.AddGenericDetector(DetectorFactory.CreateRawGoogle204Detector());
+			DetectorLocator.Instance.AddBackendDetector(DetectorFactory.CreateRawGoogle204Detector());
+			try
+			{
+				PlayerLoop.RunFrame();
+				Assert.Contains("Multiple addresses\nNo info\nNo info\nnever\n-\n-\n-\n-", GUI.Drawn);
+			}
+			finally
+			{
 				DetectorLocator.Instance.RemoveDetector(DetectorLocator.GENERIC_DETECTOR);
 				DetectorLocator.Instance.RemoveDetector(DetectorLocator.BACKEND_DETECTOR);
 			}

@@ -91,10 +91,10 @@ namespace ValleRia.Network.Connectivity
 
         private void CheckNow()
         {
-            ApplyNewStatus(this.m_detector.CurrentStatus);
+            ApplyNewStatus(this.m_detector.CurrentStatus, ConnectionResultType.QueryCompleted, null);
         }
 
-        private void ApplyNewStatus(ConnectionStatus _status)
+        private void ApplyNewStatus(ConnectionStatus _status, ConnectionResultType _completionType, Exception _exception)
         {
             Boolean oldActive = this.m_hasConnection;
             ConnectionStatus oldStatus = this.m_cachedStatus;
@@ -108,18 +108,19 @@ namespace ValleRia.Network.Connectivity
 
             ConnectionResultType type;
             // A change in the active flag outranks a status change, which outranks a plain
-            // completion. For example, Online to CurrentlyDetecting is StatusChanged, and
-            // CurrentlyDetecting to Offline after having been online is StableStatusChanged.
+            // completion of the given type. For example, Online to CurrentlyDetecting is
+            // StatusChanged, and CurrentlyDetecting to Offline after having been online is
+            // StableStatusChanged.
             if (newActive != oldActive)
                 type = ConnectionResultType.StableStatusChanged;
             else if (newStatus != oldStatus)
                 type = ConnectionResultType.StatusChanged;
             else
-                type = ConnectionResultType.QueryCompleted;
+                type = _completionType;
 
             // The event carries the old status, so the cached fields are updated only after it is
             // dispatched.
-            this.DispatchEvent(new ConnectivityResult(this, newActive, newStatus, oldStatus, type, null));
+            this.DispatchEvent(new ConnectivityResult(this, newActive, newStatus, oldStatus, type, _exception));
 
             this.m_hasConnection = newActive;
             this.m_cachedStatus = newStatus;
@@ -134,12 +135,10 @@ namespace ValleRia.Network.Connectivity
             else if (_event.type == "ConnectivityResult")
             {
                 ConnectivityResult result = _event as ConnectivityResult;
-                // Listeners get two events per relayed result: the one computed by ApplyNewStatus,
-                // then the original with this as sender. The original is the same object any other
-                // listener of the inner detector holds.
-                result.Detector = this; //We need to rewrite this field because we need always maintain the same detector as the first dispatcher.
-                ApplyNewStatus(result.Status);
-                this.DispatchEvent(result);
+                // Listeners get one event per relayed result, computed by ApplyNewStatus with this
+                // as sender. It keeps the inner exception, and a detection completion that changes
+                // nothing stays one. The inner event is left as it is for its other listeners.
+                ApplyNewStatus(result.Status, result.ConnectionResultType == ConnectionResultType.DetectionCompleted ? ConnectionResultType.DetectionCompleted : ConnectionResultType.QueryCompleted, result.Exception);
             }
         }
 

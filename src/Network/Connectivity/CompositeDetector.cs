@@ -155,9 +155,10 @@ namespace ValleRia.Network.Connectivity
 
                 int minNeeded = m_minimumDetectors;
                 // Caps the quorum at the child count so it stays reachable. A requirement of 3
-                // with only 2 children becomes 2 of 2.
+                // with only 2 children becomes 2 of 2. An empty composite keeps a quorum of 1,
+                // which it can't meet, so it reads Offline.
                 if (minNeeded > detectorCount || minNeeded == USE_ALL_DETECTORS)
-                    minNeeded = detectorCount;
+                    minNeeded = Math.Max(detectorCount, 1);
 
                 return minNeeded;
             }

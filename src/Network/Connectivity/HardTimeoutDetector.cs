@@ -97,10 +97,9 @@ namespace ValleRia.Network.Connectivity
             if (_event.type == "ConnectivityResult")
             {
                 ConnectivityResult result = _event as ConnectivityResult;
-                // Results are relayed with this wrapper as sender. The event object is shared, so
-                // listeners notified after this one see the change too.
-                result.Detector = this; //We need to rewrite this field because we need always maintain the same detector as the first dispatcher.
-                this.DispatchEvent(result);
+                // Results are relayed as a copy with this wrapper as sender, so the shared event
+                // keeps its sender for the inner detector's other listeners.
+                this.DispatchEvent(new ConnectivityResult(this, result.ConnectionActive, result.Status, result.OldStatus, result.ConnectionResultType, result.Exception));
             }
         }
 

@@ -97,10 +97,9 @@ namespace ValleRia.Network.Connectivity
             else if (_event.type == "ConnectivityResult")
             {
                 ConnectivityResult result = _event as ConnectivityResult;
-                // This mutates the shared event object, so listeners of the inner detector
-                // notified after this one also see this wrapper as sender.
-                result.Detector = this; //We need to rewrite this field because we need always maintain the same detector as the first dispatcher.
-                this.DispatchEvent(result);
+                // Relayed as a copy with this wrapper as sender, so the shared event keeps its
+                // sender for the inner detector's other listeners.
+                this.DispatchEvent(new ConnectivityResult(this, result.ConnectionActive, result.Status, result.OldStatus, result.ConnectionResultType, result.Exception));
             }
         }
     }

@@ -32,12 +32,13 @@ namespace ValleRia.StlAbstraction.Crypto
         {
             // The stream overloads hash from the stream's current position to its end and leave it
             // there. Rewind the stream before reusing it.
-            HashAlgorithm md5 = new MD5CryptoSSP();
+            using (HashAlgorithm md5 = new MD5CryptoSSP())
+            {
+                // An MD5 digest is always 16 bytes, whatever the input length.
+                byte[] outputHash = md5.ComputeHash(_inputStream);
 
-            // An MD5 digest is always 16 bytes, whatever the input length.
-            byte[] outputHash = md5.ComputeHash(_inputStream);
-
-            return outputHash;
+                return outputHash;
+            }
         }
         
         /// <summary>
@@ -88,11 +89,12 @@ namespace ValleRia.StlAbstraction.Crypto
         public byte[] SHA1ComputeHash(Stream _inputStream)
         {
             // A SHA1 digest is 20 bytes.
-            HashAlgorithm sha1 = new SHA1CryptoSSP();
+            using (HashAlgorithm sha1 = new SHA1CryptoSSP())
+            {
+                byte[] outputHash = sha1.ComputeHash(_inputStream);
 
-            byte[] outputHash = sha1.ComputeHash(_inputStream);
-
-            return outputHash;
+                return outputHash;
+            }
         }
 
         /// <summary>
@@ -136,11 +138,12 @@ namespace ValleRia.StlAbstraction.Crypto
         public byte[] SHA256ComputeHash(Stream _inputStream)
         {
             // A SHA256 digest is 32 bytes.
-            HashAlgorithm sha256 = new SHA256CryptoSSP();
+            using (HashAlgorithm sha256 = new SHA256CryptoSSP())
+            {
+                byte[] outputHash = sha256.ComputeHash(_inputStream);
 
-            byte[] outputHash = sha256.ComputeHash(_inputStream);
-
-            return outputHash;
+                return outputHash;
+            }
         }
 
 
@@ -186,11 +189,12 @@ namespace ValleRia.StlAbstraction.Crypto
         public byte[] SHA384ComputeHash(Stream _inputStream)
         {
             // A SHA384 digest is 48 bytes.
-            HashAlgorithm sha384 = new SHA384CryptoSSP();
+            using (HashAlgorithm sha384 = new SHA384CryptoSSP())
+            {
+                byte[] outputHash = sha384.ComputeHash(_inputStream);
 
-            byte[] outputHash = sha384.ComputeHash(_inputStream);
-
-            return outputHash;
+                return outputHash;
+            }
         }
 
         /// <summary>
@@ -236,11 +240,12 @@ namespace ValleRia.StlAbstraction.Crypto
         public byte[] SHA512ComputeHash(Stream _inputStream)
         {
             // The CryptoSSP alias is the SHA512 provider, so this returns a 64-byte digest.
-            HashAlgorithm sha512 = new CryptoSSP();
+            using (HashAlgorithm sha512 = new CryptoSSP())
+            {
+                byte[] outputHash = sha512.ComputeHash(_inputStream);
 
-            byte[] outputHash = sha512.ComputeHash(_inputStream);
-
-            return outputHash;
+                return outputHash;
+            }
         }
 
         /// <summary>

@@ -9,9 +9,9 @@ namespace ValleRia.Network.Connectivity.Events
 	public class ConnectivityResult : Event
 	{
 		/// <summary>
-		/// The sender; each wrapping detector that relays the result sets itself here
+		/// The sender; each wrapping detector relays a copy with itself here
 		/// </summary>
-		public IConnectivityDetector Detector { get; set; }
+		public IConnectivityDetector Detector { get; private set; }
 		public bool ConnectionActive { get; private set; }
 		public ConnectionStatus Status { get; private set; }
 		public ConnectionStatus OldStatus { get; private set; }

@@ -152,6 +152,10 @@ namespace ValleRia.Unity.Examples.Connectivity {
 			// A negative span shows as never. The cast truncates, so 12.7 seconds shows as 12 sec
 			// ago.
 			int lastDetection = (int)_detector.LastDetectionTime.TotalSeconds;
+			// Without status info the helpers show No info and the lines read from it show dashes.
+			if (_info == null) {
+				return _url + "\n" + GetLastStableStatusDurStr(_info) + "\n" + GetCurrentStatusDurStr(_info) + "\n" + (lastDetection < 0 ? "never" : (lastDetection + " sec ago")) + "\n-\n-\n-\n-";
+			}
 			// TotalPercentOnline is a fraction and is scaled by 100 for display: 0.875 shows as
 			// 87.5%. History entries are shown as On or Off in list order, joined by commas.
 			return _url + "\n" + GetLastStableStatusDurStr(_info) + "\n" + GetCurrentStatusDurStr(_info) + "\n" + (lastDetection < 0 ? "never" : (lastDetection + " sec ago")) + "\n" + (100.0f * _info.StatusHistory.TotalPercentOnline).ToString("0.0") + "%\n" + _info.StatusHistory.TotalTimesOnline + " / " + _info.StatusHistory.TotalTimesOffline + "\n" + string.Join(",", _info.StatusHistory.History.ConvertAll(delegate (Pair<bool, DateTime> item) {
