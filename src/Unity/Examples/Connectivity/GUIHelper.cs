@@ -72,7 +72,7 @@ namespace ValleRia.Unity.Examples.Connectivity {
 			titleStyle.fontSize = AdjustSize(22);
 			titleStyle.normal.textColor = new Color(0xf6 / 255f, 0x79 / 255f, 0x07 / 255f);
 			titleStyle.fontStyle = FontStyle.Bold;
-			GUIRepo.AddStyle("title", titleStyle);
+			GUIRepo.AddStyle(S_TITLE, titleStyle);
 
 			// header style
 			GUIStyle headerStyle = new GUIStyle();
@@ -117,7 +117,7 @@ namespace ValleRia.Unity.Examples.Connectivity {
 		/// </summary>
 		/// <param name="_title">The title</param>
 		public static void ShowSceneTitle(string _title) {
-			GUI.Label(GUIRepo.GetRect("title"), _title, GUIRepo.GetStyle("title"));
+			GUI.Label(GUIRepo.GetRect(R_TITLE), _title, GUIRepo.GetStyle(S_TITLE));
 		}
 
 		#region Utils

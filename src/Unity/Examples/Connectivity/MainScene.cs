@@ -117,12 +117,12 @@ namespace ValleRia.Unity.Examples.Connectivity {
 			GUI.Label(GUIRepo.GetRect(GUIHelper.R_BACKEND_LBL), GetAllLabelText(), GUIRepo.GetStyle(GUIHelper.S_LABEL));
 		
 			if (genericDetector != null) {
-				ConnectivityStatusInfo genericStatusInfo = DetectorStatusObserver.Instance.GetConnectivityStatusInfo("generic_detector");
+				ConnectivityStatusInfo genericStatusInfo = DetectorStatusObserver.Instance.GetConnectivityStatusInfo(DetectorLocator.GENERIC_DETECTOR);
 				GUI.Label(GUIRepo.GetRect(GUIHelper.R_GENERIC_TXT), GetDetailedText(GetGenericDetectorURL(m_genericDetectorType), genericDetector, genericStatusInfo), GUIRepo.GetStyle(GUIHelper.S_NORMAL));
 
 				if (m_useBackend) {
 					IBroadcastingDetector backendDetector = DetectorLocator.Instance.GetBackendDetector();
-					ConnectivityStatusInfo backendStatusInfo = DetectorStatusObserver.Instance.GetConnectivityStatusInfo("backend_detector");
+					ConnectivityStatusInfo backendStatusInfo = DetectorStatusObserver.Instance.GetConnectivityStatusInfo(DetectorLocator.BACKEND_DETECTOR);
 					GUI.Label(GUIRepo.GetRect(GUIHelper.R_BACKEND_TXT), GetDetailedText("Custom: " + m_backendURL, backendDetector, backendStatusInfo), GUIRepo.GetStyle(GUIHelper.S_NORMAL));
 				}
 			} else {
