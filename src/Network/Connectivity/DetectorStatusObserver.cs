@@ -62,8 +62,8 @@ namespace ValleRia.Network.Connectivity
 			// Prefers a recorded Online time, then Offline; with neither, falls back to the
 			// detector's IsConnectionActive.
 			ConnectionStatus storedStatus = GetStoredStatus(statusTable, detector.IsConnectionActive());
-			TimeSpan slss = GetTimeDiff(GetLastChangeTime(statusTable, storedStatus));
-			var stableStatus = new Pair<ConnectionStatus, TimeSpan>(storedStatus, slss);
+			TimeSpan lastStableStatusTime = GetTimeDiff(GetLastChangeTime(statusTable, storedStatus));
+			var stableStatus = new Pair<ConnectionStatus, TimeSpan>(storedStatus, lastStableStatusTime);
 
 			return new ConnectivityStatusInfo(
 				_detectorID,
