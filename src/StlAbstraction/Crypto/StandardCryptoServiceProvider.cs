@@ -2,7 +2,7 @@ using System.IO;
 
 using ValleRia.StlAbstraction.Exceptions;
 
-using CryptoSSP = System.Security.Cryptography.SHA512CryptoServiceProvider;
+using SHA512CryptoSSP = System.Security.Cryptography.SHA512CryptoServiceProvider;
 using HashAlgorithm = System.Security.Cryptography.HashAlgorithm;
 using MD5CryptoSSP = System.Security.Cryptography.MD5CryptoServiceProvider;
 using SHA1CryptoSSP = System.Security.Cryptography.SHA1CryptoServiceProvider;
@@ -239,8 +239,8 @@ namespace ValleRia.StlAbstraction.Crypto
         /// <returns>the computed hash</returns>
         public byte[] SHA512ComputeHash(Stream _inputStream)
         {
-            // The CryptoSSP alias is the SHA512 provider, so this returns a 64-byte digest.
-            using (HashAlgorithm sha512 = new CryptoSSP())
+            // A SHA512 digest is 64 bytes.
+            using (HashAlgorithm sha512 = new SHA512CryptoSSP())
             {
                 byte[] outputHash = sha512.ComputeHash(_inputStream);
 
