@@ -35,9 +35,7 @@ namespace ValleRia.StlAbstraction.Crypto
             using (HashAlgorithm md5 = new MD5CryptoSSP())
             {
                 // An MD5 digest is always 16 bytes, whatever the input length.
-                byte[] outputHash = md5.ComputeHash(_inputStream);
-
-                return outputHash;
+                return md5.ComputeHash(_inputStream);
             }
         }
         
@@ -58,9 +56,7 @@ namespace ValleRia.StlAbstraction.Crypto
 
             // Output is 16 bytes, the same as plain MD5, but it is not equal to the unkeyed digest
             // of the same data.
-            byte[] outputHash = hashProvider.ComputeHash(_inputStream);
-
-            return outputHash;
+            return hashProvider.ComputeHash(_inputStream);
         }
 
         /// <summary>
@@ -76,9 +72,7 @@ namespace ValleRia.StlAbstraction.Crypto
 
             // The byte-array overload hashes the whole array. There is no offset or length, so
             // slice the buffer beforehand if only part of it should count.
-            byte[] outputHash = hashProvider.ComputeHash(_inputBuffer);
-
-            return outputHash;
+            return hashProvider.ComputeHash(_inputBuffer);
         }
         
         /// <summary>
@@ -91,9 +85,7 @@ namespace ValleRia.StlAbstraction.Crypto
             // A SHA1 digest is 20 bytes.
             using (HashAlgorithm sha1 = new SHA1CryptoSSP())
             {
-                byte[] outputHash = sha1.ComputeHash(_inputStream);
-
-                return outputHash;
+                return sha1.ComputeHash(_inputStream);
             }
         }
 
@@ -109,9 +101,7 @@ namespace ValleRia.StlAbstraction.Crypto
             HMACSHA1 hashProvider = new HMACSHA1();
             hashProvider.Key = _hashKey;
 
-            byte[] outputHash = hashProvider.ComputeHash(_inputStream);
-
-            return outputHash;
+            return hashProvider.ComputeHash(_inputStream);
         }
 
         /// <summary>
@@ -125,9 +115,7 @@ namespace ValleRia.StlAbstraction.Crypto
             HMACSHA1 hashProvider = new HMACSHA1();
             hashProvider.Key = _hashKey;
 
-            byte[] outputHash = hashProvider.ComputeHash(_inputBuffer);
-
-            return outputHash;
+            return hashProvider.ComputeHash(_inputBuffer);
         }
 
         /// <summary>
@@ -140,9 +128,7 @@ namespace ValleRia.StlAbstraction.Crypto
             // A SHA256 digest is 32 bytes.
             using (HashAlgorithm sha256 = new SHA256CryptoSSP())
             {
-                byte[] outputHash = sha256.ComputeHash(_inputStream);
-
-                return outputHash;
+                return sha256.ComputeHash(_inputStream);
             }
         }
 
@@ -160,9 +146,7 @@ namespace ValleRia.StlAbstraction.Crypto
             HMACSHA256 hashProvider = new HMACSHA256();
             hashProvider.Key = _hashKey;
 
-            byte[] outputHash = hashProvider.ComputeHash(_inputStream);
-
-            return outputHash;
+            return hashProvider.ComputeHash(_inputStream);
         }
 
         /// <summary>
@@ -176,9 +160,7 @@ namespace ValleRia.StlAbstraction.Crypto
             HMACSHA256 hashProvider = new HMACSHA256();
             hashProvider.Key = _hashKey;
 
-            byte[] outputHash = hashProvider.ComputeHash(_inputBuffer);
-
-            return outputHash;
+            return hashProvider.ComputeHash(_inputBuffer);
         }
         
         /// <summary>
@@ -191,9 +173,7 @@ namespace ValleRia.StlAbstraction.Crypto
             // A SHA384 digest is 48 bytes.
             using (HashAlgorithm sha384 = new SHA384CryptoSSP())
             {
-                byte[] outputHash = sha384.ComputeHash(_inputStream);
-
-                return outputHash;
+                return sha384.ComputeHash(_inputStream);
             }
         }
 
@@ -211,9 +191,7 @@ namespace ValleRia.StlAbstraction.Crypto
             hashProvider.Key = _hashKey;
 
             // The result is 48 bytes, independent of the key length.
-            byte[] outputHash = hashProvider.ComputeHash(_inputStream);
-
-            return outputHash;
+            return hashProvider.ComputeHash(_inputStream);
         }
 
         /// <summary>
@@ -227,9 +205,7 @@ namespace ValleRia.StlAbstraction.Crypto
             HMACSHA384 hashProvider = new HMACSHA384();
             hashProvider.Key = _hashKey;
 
-            byte[] outputHash = hashProvider.ComputeHash(_inputBuffer);
-
-            return outputHash;
+            return hashProvider.ComputeHash(_inputBuffer);
         }
 
         /// <summary>
@@ -242,9 +218,7 @@ namespace ValleRia.StlAbstraction.Crypto
             // A SHA512 digest is 64 bytes.
             using (HashAlgorithm sha512 = new SHA512CryptoSSP())
             {
-                byte[] outputHash = sha512.ComputeHash(_inputStream);
-
-                return outputHash;
+                return sha512.ComputeHash(_inputStream);
             }
         }
 
@@ -260,9 +234,7 @@ namespace ValleRia.StlAbstraction.Crypto
             HMACSHA512 hashProvider = new HMACSHA512();
             hashProvider.Key = _hashKey;
 
-            byte[] outputHash = hashProvider.ComputeHash(_inputStream);
-
-            return outputHash;
+            return hashProvider.ComputeHash(_inputStream);
         }
 
         /// <summary>
@@ -276,9 +248,7 @@ namespace ValleRia.StlAbstraction.Crypto
             HMACSHA512 hashProvider = new HMACSHA512();
             hashProvider.Key = _hashKey;
 
-            byte[] outputHash = hashProvider.ComputeHash(_inputBuffer);
-
-            return outputHash;
+            return hashProvider.ComputeHash(_inputBuffer);
         }
     }
 }
