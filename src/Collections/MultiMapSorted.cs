@@ -64,8 +64,7 @@ namespace ValleRia.Collections {
 				  ++it;
 				}
 			}
-			int removedCnt = startCount - Count;
-		  return removedCnt;
+			return startCount - Count;
 		}
 
 		/// <summary>

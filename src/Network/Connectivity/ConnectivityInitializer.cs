@@ -31,9 +31,8 @@ namespace ValleRia.Network.Connectivity
         /// </summary>
         public static void CreateStatusObserver()
         {
-            // Reading Instance is enough to trigger the observer's creation. The local itself is
-            // never used.
-            DetectorStatusObserver tmpObserver = DetectorStatusObserver.Instance;
+            // Reading Instance is enough to trigger the observer's creation.
+            _ = DetectorStatusObserver.Instance;
         }
 
         /// <summary>
