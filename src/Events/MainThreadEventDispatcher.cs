@@ -5,7 +5,7 @@ using ValleRia.Utils;
 
 namespace ValleRia.Events {
 	/// <summary>
-	/// A special IEventDispatcher proxy that queues up incoming events and releases them when GeneralTick is called.
+	/// A special IEventDispatcher proxy that queues up incoming events and releases them when Tick is called.
 	/// 
 	/// This class is used to work around Unity framework limitations (where most API calls must be called on the main thread.)
 	/// It is a thread-safe dispatcher that is usable from any thread.

@@ -46,7 +46,7 @@ namespace ValleRia.Network.Connectivity
             return m_detector.IsConnectionActive();
         }
 
-        // = ICachingDetector ======================================================================
+        // = IConnectivityDetector =================================================================
 
         public ConnectionStatus CurrentStatus
         {

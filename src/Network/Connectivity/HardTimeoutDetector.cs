@@ -36,7 +36,7 @@ namespace ValleRia.Network.Connectivity
             return m_detector.IsConnectionActive();
         }
 
-        // = ICachingDetector ======================================================================
+        // = IConnectivityDetector =================================================================
 
         public ConnectionStatus CurrentStatus
         {

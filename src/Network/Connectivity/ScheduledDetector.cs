@@ -8,7 +8,7 @@ namespace ValleRia.Network.Connectivity
     /// <summary>
     /// This class encapsulates an IConnectivityDetector to be used along with an
     /// AbstractDetectionScheduler.
-    /// A ConnectivityDetectionScheduler sends a event of class Detection.DetectionDirectiveEvent.
+    /// An AbstractDetectionScheduler sends an event of class DetectionDirective.
     /// This class scope is to redirect the method invocation to <code>DetectNow</code> after receiving
     /// the aforementioned Event.
     /// </summary>
@@ -38,7 +38,7 @@ namespace ValleRia.Network.Connectivity
             return m_detector.IsConnectionActive();
         }
 
-        // = ICachingDetector ======================================================================
+        // = IConnectivityDetector =================================================================
 
         public ConnectionStatus CurrentStatus
         {
@@ -72,7 +72,7 @@ namespace ValleRia.Network.Connectivity
         // =========================================================================================
 
         /// <summary>
-        /// Starts the attached <code>ConnectivityDetectionScheduler</code>
+        /// Starts the attached <code>AbstractDetectionScheduler</code>
         /// </summary>
         public void Start()
         {
@@ -80,7 +80,7 @@ namespace ValleRia.Network.Connectivity
         }
 
         /// <summary>
-        /// Stops the attached <code>ConnectivityDetectionScheduler</code>
+        /// Stops the attached <code>AbstractDetectionScheduler</code>
         /// </summary>
         public void Stop()
         {

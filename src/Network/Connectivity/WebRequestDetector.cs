@@ -60,7 +60,7 @@ namespace ValleRia.Network.Connectivity
             return m_cachedConnectionActive;
         }
 
-        // = ICachingDetector ======================================================================
+        // = IConnectivityDetector =================================================================
 
         public ConnectionStatus CurrentStatus
         {
@@ -137,7 +137,7 @@ namespace ValleRia.Network.Connectivity
             m_request = m_requestFactory.GetRequest();
         }
 
-        // = IEventDipatcher ===================================================================
+        // = IEventDispatcher ==================================================================
 
         public void AddListener(IEventReceiver _listener, int _priority)
         {

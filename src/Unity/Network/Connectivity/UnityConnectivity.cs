@@ -10,7 +10,7 @@ namespace ValleRia.Unity.Network.Connectivity {
 		#endregion
 		#region Initialization
 		/// <summary>
-		/// Initializes connectivity system by providing a UnityTickAgent and create a ConnectivityStatusObserver instance
+		/// Initializes connectivity system by providing a UnityTickAgent and create a DetectorStatusObserver instance
 		/// </summary>
 		public static void Init() {
 			// Later calls do nothing, so the first tick agent and status observer stay in place.
